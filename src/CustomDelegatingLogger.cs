@@ -27,9 +27,8 @@ namespace Velnelin.Cloud.App.RtmClient
         public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception,
             Func<TState, Exception, string> formatter)
         {
-            // The level passed on is the configured one, not the entry's own level; LogCallBack
-            // must be set before any entry is logged.
-            _config.LogCallBack(_config.LogLevel, eventId.Id, eventId.Name, state, exception, formatter(state, exception));
+            // LogCallBack must be set before any entry is logged.
+            _config.LogCallBack((CustomDelegatingLoggerLogLevel)logLevel, eventId.Id, eventId.Name, state, exception, formatter(state, exception));
         }
     }
 }
