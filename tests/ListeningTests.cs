@@ -78,7 +78,7 @@ namespace Velnelin.Cloud.App.RtmClient.Tests
         [Fact]
         public async Task ClosedCallbackHearsOfAHubStop_NotOfStopListening()
         {
-            var hub = await StandInHub.StartAsync();
+            await using var hub = await StandInHub.StartAsync();
             var tenantId = Guid.NewGuid();
             var stoppedClosed = new TaskCompletionSource<Exception>();
             var stopped = new RtmClient(tenantId, "a", NoLogging, hub.Url()) { ClosedCallback = e => stoppedClosed.SetResult(e) };
